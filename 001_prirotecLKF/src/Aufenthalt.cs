@@ -15,7 +15,6 @@ namespace prirotec.LKF
 		private bool _keyFieldChanged;
 		private LKFLine _x01;
 		private LKFLine _x05;
-		private AufenthaltResult _aufenthaltResult;
 		private List<Diagnose> _diagnosen;
 		private List<Leistung> _leistungen;
 		private List<Abteilung> _abteilungen;
@@ -507,7 +506,7 @@ namespace prirotec.LKF
 			C.PlausCheck(context.C);
 		}
 		/// <summary>
-		/// Re-reads X05 after scoring, but a cached Result still wraps the old line.
+		/// Re-reads X05 after scoring.
 		/// </summary>
 		public void Scoring(Context context)
 		{
@@ -644,17 +643,14 @@ namespace prirotec.LKF
 		public LKFLine ResultLine { get { return _x05; } }
 		public LKFLine CommentLine { get { return null; } }
 		/// <summary>
-		/// Built once and cached for the life of this stay.
+		/// Built on each read over the current X05 line, so it follows a new scoring.
 		/// </summary>
 		public AufenthaltResult Result
 		{
 			get
 			{
 				if (_x05 != null) {
-					if (_aufenthaltResult == null) {
-						_aufenthaltResult = new AufenthaltResult(this, _x05);
-					}
-					return _aufenthaltResult;
+					return new AufenthaltResult(this, _x05);
 				}
 				return null;
 			}

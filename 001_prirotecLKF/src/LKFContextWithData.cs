@@ -21,8 +21,9 @@ namespace prirotec.LKF
         {
             _contextWithData = new LKFContextWithData();
 
-            // The base constructor already created a plain context. This replaces it, so both
-            // fields point at the same data object.
+            // The base constructor already created a plain context. It is freed and replaced, so
+            // both fields point at the same data object.
+            _context.Dispose();
             _context = _contextWithData;
         }
 
@@ -30,6 +31,7 @@ namespace prirotec.LKF
         {
             _contextWithData = ctx;
 
+            _context.Dispose();
             _context = ctx;
 
         }

@@ -19,7 +19,7 @@ namespace prirotec.LKF
         SortedDictionary<int, string> _replace;
 
         /// <summary>
-        /// Highest index ever set. The rebuilt line is extended to at least this many fields.
+        /// Highest index ever set. The rebuilt line is extended so that it holds this index.
         /// </summary>
         int _maxIndex;
 
@@ -27,8 +27,7 @@ namespace prirotec.LKF
         int _lastKeyPartLength;
 
         /// <summary>
-        /// Cached per length. The cache ignores later edits made with the same length, so callers
-        /// may get stale parts.
+        /// Cached per length until the next edit.
         /// </summary>
         public string[] GetKeyParts( int keyPartLength)
         {
@@ -113,6 +112,7 @@ namespace prirotec.LKF
                     _replace = new SortedDictionary<int, string>();
 
                 _replace[index] = value;
+                _keyParts = null;
 
                 if (index > _maxIndex)
                     _maxIndex = index;
@@ -206,12 +206,12 @@ namespace prirotec.LKF
             if (_elements.Length > cnt)
                 cnt = _elements.Length;
 
-            if (cnt < _maxIndex)
-                cnt = _maxIndex;
+            // Room for an edit at index _maxIndex. For example, 5 elements with _maxIndex 7 gives
+            // an 8-slot array.
+            if (cnt < _maxIndex + 1)
+                cnt = _maxIndex + 1;
 
-            // One extra slot, so an edit at index _maxIndex fits. For example, 5 elements with
-            // _maxIndex 7 gives an 8-slot array.
-            string[] newLine = new string[cnt + 1];
+            string[] newLine = new string[cnt];
 
             if (replacements != null)
                 replacements.CopyTo(newLine, 0);

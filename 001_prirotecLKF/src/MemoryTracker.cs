@@ -111,6 +111,7 @@ namespace prirotec.LKF
                     {
                         counter.Count--;
                         counter.Size += byte_size;
+                        FreedBlocksWithoutAlloc[key] = counter;
                     }
                     else
                     {

@@ -68,5 +68,29 @@ namespace prirotec.c
 		AbtFC = 0xA
 	}
 
+	/// <summary>
+	/// The files that the engine writes: the data as read with the X05 results, and the issue
+	/// list as raw error lines.
+	/// </summary>
+	public enum LKFContextFileType
+	{
+		Data = 0,
+		Errors = 1
+	}
+
+	/// <summary>
+	/// Ids of stay fields in the engine's field table; the wrapper also asks it for 5 (age), 14
+	/// (bed days), 23 to 25 (BDU, BDO, BDMW) and 97 (TK).
+	/// </summary>
+	public enum LKFAufenthaltScorField : uint
+	{
+		KANR = 2,
+		AUFNR = 3,
+		PlausFlag = 20,
+		Gruppe = 21,
+		Knoten = 22,
+		SCGES = 26
+	}
+
 	internal unsafe delegate void LKFUnmanagedMemoryDelegateFunction(void * context, sbyte * source, sbyte * name, long ptr, int elem, int siz);
 }

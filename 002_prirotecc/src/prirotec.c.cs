@@ -21,6 +21,11 @@ namespace prirotec.c
 
         internal Int32 _abrechnungsjahr;
 
+        public unsafe LKFContext()
+        {
+            this._contextPtr = (void*)Module1.lkf_alloc_context();
+        }
+
         private void DestroyContext()
         {
             FreeContext();
@@ -67,6 +72,14 @@ namespace prirotec.c
             get
             {
                 return this._modelljahr;
+            }
+
+            set
+            {
+                this._modelljahr = value;
+                void* contextPtr = this._contextPtr;
+                Module1.lkf_set_modelljahr((LKF_CONTEXT*)contextPtr, value);
+                GC.KeepAlive(this);
             }
         }
 
@@ -176,6 +189,34 @@ namespace prirotec.c
             // metadata that was applied.
             this._modelljahr = metaData.Modelljahr;
             GC.KeepAlive(this);
+        }
+
+        public unsafe String GetLastError()
+        {
+            void* contextPtr = this._contextPtr;
+            LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
+            String result = new String(Module1.lkf_get_lasterror(ptr));
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        public unsafe String GetOutOfMemoryText()
+        {
+            void* contextPtr = this._contextPtr;
+            LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
+            sbyte* ptr2 = Module1.lkf_get_outofmemorytext(ptr);
+            GC.KeepAlive(this);
+            // Null while the engine has not run out of memory.
+            if (ptr2 != null)
+            {
+                return new String(ptr2);
+            }
+            return null;
+        }
+
+        public void ThrowOutOfMemoryException(String key)
+        {
+            throw new LKFMemoryException(this.GetOutOfMemoryText(), key);
         }
 
         public unsafe UInt32 TraceLineCount
@@ -403,6 +444,42 @@ namespace prirotec.c
             GC.KeepAlive(this);
         }
 
+        public unsafe void AddBuffer(Byte[] buffer)
+        {
+            // The buffer is cut at each line feed, a carriage return before it is dropped, and
+            // every line goes to the engine as one null-terminated copy.
+            this._lastImportLineCount = 0;
+            this._lastImportErrorCount = 0;
+            this._lastImportCharCount = buffer.Length;
+            Int32 start = 0;
+            while (start < buffer.Length)
+            {
+                Int32 end = Array.IndexOf<Byte>(buffer, 10, start);
+                if (end < 0)
+                {
+                    end = buffer.Length;
+                }
+                Int32 length = end - start;
+                if (length > 0 && buffer[end - 1] == 13)
+                {
+                    length--;
+                }
+                sbyte* ptr = (sbyte*)Module1.hh((UInt64)(length + 1));
+                Marshal.Copy(buffer, start, (IntPtr)(void*)ptr, length);
+                ptr[length] = 0;
+                void* contextPtr = this._contextPtr;
+                LKF_CONTEXT* ptr2 = (LKF_CONTEXT*)contextPtr;
+                if (Module1.lkf_add_line(ptr2, ptr) != 0)
+                {
+                    this._lastImportErrorCount++;
+                }
+                Module1.delete((void*)ptr);
+                this._lastImportLineCount++;
+                start = end + 1;
+            }
+            GC.KeepAlive(this);
+        }
+
         public void WriteFile(LKFContextFileType fileType, String outputFileName)
         {
             // Writes through the StreamWriter overload. The writer is flushed and closed only if
@@ -413,12 +490,47 @@ namespace prirotec.c
             GC.KeepAlive(this);
         }
 
+        public unsafe void WriteFile(LKFContextFileType fileType, StreamWriter writer)
+        {
+            void* contextPtr = this._contextPtr;
+            LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
+            String text = new String(Module1.lkf_get_file(ptr, (Int32)fileType));
+            GC.KeepAlive(this);
+            writer.Write(text);
+        }
+
         public void WriteCSVFile(Int32[] fields, String outputFileName)
         {
             StreamWriter streamWriter = new StreamWriter(outputFileName);
             this.WriteCSVFile(fields, streamWriter);
             streamWriter.Close();
             GC.KeepAlive(this);
+        }
+
+        public void WriteCSVFile(Int32[] fields, StreamWriter writer)
+        {
+            // One line a stay: the given stay fields, separated by ';'.
+            UInt32 count = this.AufenthaltCount;
+            for (UInt32 index = 0U; index < count; index++)
+            {
+                LKFAufenthalt aufenthalt = this.GetAufenthalt(index);
+                String[] values = new String[fields.Length];
+                for (Int32 i = 0; i < fields.Length; i++)
+                {
+                    values[i] = aufenthalt.GetFieldValue((LKFAufenthaltScorField)fields[i]);
+                }
+                writer.WriteLine(String.Join(";", values));
+            }
+            GC.KeepAlive(this);
+        }
+
+        public unsafe String GetAdditionalLine(UInt32 index)
+        {
+            void* contextPtr = this._contextPtr;
+            LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
+            String result = new String(Module1.lkf_getaddline(ptr, index));
+            GC.KeepAlive(this);
+            return result;
         }
 
         public unsafe UInt32 AdditionalLines
@@ -431,6 +543,11 @@ namespace prirotec.c
                 GC.KeepAlive(this);
                 return result;
             }
+        }
+
+        public void SetErrorFormat(UInt32 format)
+        {
+            this.SetErrorFormat(format, null);
         }
 
         public unsafe void SetErrorFormat(UInt32 facility, Int32[] fields)
@@ -478,6 +595,24 @@ namespace prirotec.c
             void* contextPtr = this._contextPtr;
             LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
             UInt32 result = Module1.lkf_setErrorFilter(ptr, filter);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        public unsafe String GetError(UInt32 index)
+        {
+            void* contextPtr = this._contextPtr;
+            LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
+            String result = new String(Module1.lkf_getError(ptr, index));
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        public unsafe String GetErrorField(UInt32 index, UInt32 field)
+        {
+            void* contextPtr = this._contextPtr;
+            LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
+            String result = new String(Module1.lkf_getErrorField(ptr, index, field));
             GC.KeepAlive(this);
             return result;
         }
@@ -565,6 +700,43 @@ namespace prirotec.c
                 void* contextPtr = this._contextPtr;
                 LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
                 UInt32 result = Module1.lkf_context_GetHinweisAnz(ptr, 0U, (UInt32*)0L);
+                GC.KeepAlive(this);
+                return result;
+            }
+        }
+
+        public unsafe UInt32 AcceptedErrorCount
+        {
+            get
+            {
+                void* contextPtr = this._contextPtr;
+                LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
+                // The same category codes as ErrorCount, WarningCount and the info count.
+                UInt32 result = Module1.lkf_context_getAcceptedSatzartErrorAnz(ptr, 12U);
+                GC.KeepAlive(this);
+                return result;
+            }
+        }
+
+        public unsafe UInt32 AcceptedWarningCount
+        {
+            get
+            {
+                void* contextPtr = this._contextPtr;
+                LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
+                UInt32 result = Module1.lkf_context_getAcceptedSatzartErrorAnz(ptr, 2U);
+                GC.KeepAlive(this);
+                return result;
+            }
+        }
+
+        public unsafe UInt32 AcceptedInfoCount
+        {
+            get
+            {
+                void* contextPtr = this._contextPtr;
+                LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
+                UInt32 result = Module1.lkf_context_getAcceptedSatzartErrorAnz(ptr, 1U);
                 GC.KeepAlive(this);
                 return result;
             }
@@ -1142,6 +1314,93 @@ namespace prirotec.c
             }
         }
 
+        public unsafe String Ident
+        {
+            get
+            {
+                void* aufenthaltPtr = this._aufenthaltPtr;
+                LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
+                String result = new String(Module1.lkf_auf_get_ident(ptr));
+                GC.KeepAlive(this);
+                return result;
+            }
+        }
+
+        public unsafe String Line
+        {
+            get
+            {
+                void* aufenthaltPtr = this._aufenthaltPtr;
+                LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
+                String result = new String(Module1.lkf_auf_getline(ptr));
+                GC.KeepAlive(this);
+                return result;
+            }
+        }
+
+        /// <summary>
+        /// The X05 line of the last scoring, else the one that was read in; empty when there is
+        /// none.
+        /// </summary>
+        public unsafe String LineRESULT
+        {
+            get
+            {
+                void* aufenthaltPtr = this._aufenthaltPtr;
+                LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
+                String result = new String(Module1.lkf_auf_getresultline(ptr));
+                GC.KeepAlive(this);
+                return result;
+            }
+        }
+
+        public unsafe String GetFieldValue(LKFAufenthaltScorField field)
+        {
+            void* aufenthaltPtr = this._aufenthaltPtr;
+            LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
+            String result = new String(Module1.lkf_auf_get_stringvalue(ptr, (UInt32)field));
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        public unsafe Int32 GetLongFieldValue(UInt32 field)
+        {
+            void* aufenthaltPtr = this._aufenthaltPtr;
+            LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
+            Int32 result = Module1.lkf_auf_get_scorvalue(ptr, field);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        public unsafe Double GetDoubleFieldValue(UInt32 field)
+        {
+            void* aufenthaltPtr = this._aufenthaltPtr;
+            LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
+            Double result = Module1.lkf_auf_get_doublevalue(ptr, field);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        public unsafe LKFAbtScoring GetAbtScoring(UInt32 index)
+        {
+            void* aufenthaltPtr = this._aufenthaltPtr;
+            LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
+            Double lp;
+            Double kp;
+            Module1.lkf_auf_get_abtscoring(ptr, index, &lp, &kp);
+            GC.KeepAlive(this);
+            return new LKFAbtScoring(lp, kp);
+        }
+
+        public unsafe Int32 GetAbtBD(UInt32 index)
+        {
+            void* aufenthaltPtr = this._aufenthaltPtr;
+            LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
+            Int32 result = Module1.lkf_auf_get_abtbd(ptr, index);
+            GC.KeepAlive(this);
+            return result;
+        }
+
         public unsafe Int32 PlausCheck(LKFContext context)
         {
             void* aufenthaltPtr = this._aufenthaltPtr;
@@ -1245,6 +1504,18 @@ namespace prirotec.c
         {
         }
 
+        public unsafe String Line
+        {
+            get
+            {
+                void* aufenthaltPtr = this._aufenthalt._aufenthaltPtr;
+                LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
+                String result = new String(Module1.lkf_auf_get_abtline(ptr, this._index));
+                GC.KeepAlive(this);
+                return result;
+            }
+        }
+
         public LKFAbtScoring GetScoring()
         {
             LKFAbtScoring abtScoring = this._aufenthalt.GetAbtScoring(this._index);
@@ -1266,6 +1537,18 @@ namespace prirotec.c
             : base(aufenthalt, index)
         {
         }
+
+        public unsafe String Line
+        {
+            get
+            {
+                void* aufenthaltPtr = this._aufenthalt._aufenthaltPtr;
+                LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
+                String result = new String(Module1.lkf_auf_get_diagline(ptr, this._index));
+                GC.KeepAlive(this);
+                return result;
+            }
+        }
     }
 
     public unsafe partial class LKFAufenthaltMEL : LKFAufenthaltChild
@@ -1273,6 +1556,27 @@ namespace prirotec.c
         internal LKFAufenthaltMEL(LKFAufenthalt aufenthalt, UInt32 melIndex)
             : base(aufenthalt, melIndex)
         {
+        }
+
+        public unsafe String Line
+        {
+            get
+            {
+                void* aufenthaltPtr = this._aufenthalt._aufenthaltPtr;
+                LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
+                String result = new String(Module1.lkf_auf_get_melline(ptr, this._index));
+                GC.KeepAlive(this);
+                return result;
+            }
+        }
+
+        public unsafe String GetField(UInt32 field)
+        {
+            void* aufenthaltPtr = this._aufenthalt._aufenthaltPtr;
+            LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
+            String result = new String(Module1.lkf_auf_get_melvalue(ptr, this._index, field));
+            GC.KeepAlive(this);
+            return result;
         }
 
         public String MELLDFGruppe
@@ -1338,6 +1642,16 @@ namespace prirotec.c
 
         private String _knoten;
 
+        internal unsafe LKFAufenthaltSubgruppe(LKFAufenthalt aufenthalt, UInt32 index)
+            : base(aufenthalt, index)
+        {
+            void* aufenthaltPtr = aufenthalt._aufenthaltPtr;
+            LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
+            this._gruppe = new String(Module1.lkf_auf_get_subgruppe_stringvalue(ptr, index, (UInt32)LKFAufenthaltScorField.Gruppe));
+            this._knoten = new String(Module1.lkf_auf_get_subgruppe_stringvalue(ptr, index, (UInt32)LKFAufenthaltScorField.Knoten));
+            GC.KeepAlive(this);
+        }
+
         public String GRUPPE
         {
             get
@@ -1383,6 +1697,33 @@ namespace prirotec.c
             : base(aufenthalt, index)
         {
         }
+
+        public unsafe String Line
+        {
+            get
+            {
+                void* aufenthaltPtr = this._aufenthalt._aufenthaltPtr;
+                LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
+                String result = new String(Module1.lkf_auf_get_akwarnline(ptr, this._index));
+                GC.KeepAlive(this);
+                return result;
+            }
+        }
+
+        /// <summary>
+        /// How many issues this X06 line accepted in the last check.
+        /// </summary>
+        public unsafe UInt32 HitCount
+        {
+            get
+            {
+                void* aufenthaltPtr = this._aufenthalt._aufenthaltPtr;
+                LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
+                UInt32 result = Module1.lkf_auf_get_akwarnhits(ptr, this._index);
+                GC.KeepAlive(this);
+                return result;
+            }
+        }
     }
 
     public unsafe class LKFAufenthaltIntLine : LKFAufenthaltChild
@@ -1403,6 +1744,18 @@ namespace prirotec.c
         {
             this._aufenthalt = aufenthalt;
             this._errorPointer = errorPointer;
+        }
+
+        /// <summary>
+        /// Takes the ids of ContextErrorField; an id that the issue does not hold gives "".
+        /// </summary>
+        public unsafe String GetField(Int32 field)
+        {
+            void* errorPointer = this._errorPointer;
+            LKF_SATZART_ERROR* ptr = (LKF_SATZART_ERROR*)errorPointer;
+            String result = new String(Module1.lkf_auf_getSatzartErrorField(ptr, field));
+            GC.KeepAlive(this);
+            return result;
         }
 
         public unsafe LKFAufenthaltError NextError
@@ -1538,6 +1891,14 @@ namespace prirotec.c
 
         protected Int32 _diagIndex;
 
+        internal unsafe LKFAufenthaltMeldeDiag(LKFAufenthalt aufenthalt, LKF_ERROR_LIST* meldeDiagPointer)
+        {
+            this._aufenthalt = aufenthalt;
+            this._meldeDiagPointer = meldeDiagPointer;
+            this._code = Module1.lkf_auf_meldediag_code(meldeDiagPointer);
+            this._diagIndex = Module1.lkf_auf_meldediag_diagindex(meldeDiagPointer);
+        }
+
         public unsafe LKFAufenthaltMeldeDiag NextMeldeDiag
         {
             get
@@ -1608,6 +1969,228 @@ namespace prirotec.c
                 return outOfMemoryText;
             }
             return "Out Of Memory";
+        }
+    }
+}
+
+namespace prirotec.c
+{
+    public static unsafe class LKFController
+    {
+        public static String Version
+        {
+            get
+            {
+                return new String(Module1.lkf_get_version());
+            }
+        }
+
+        /// <summary>
+        /// One setting for the whole process, held by the engine.
+        /// </summary>
+        public static String DataPath
+        {
+            get
+            {
+                return new String(Module1.lkf_get_datapath());
+            }
+
+            set
+            {
+                IntPtr hglobal = Marshal.StringToHGlobalAnsi(value);
+                sbyte* ptr = (sbyte*)hglobal.ToPointer();
+                Module1.lkf_set_datapath(ptr);
+                Marshal.FreeHGlobal((IntPtr)(void*)ptr);
+            }
+        }
+
+        public static UInt32 ModelljahrMinimum
+        {
+            get
+            {
+                return Module1.lkf_get_modelljahr_minimum();
+            }
+        }
+
+        public static UInt32 ModelljahrMaximum
+        {
+            get
+            {
+                return Module1.lkf_get_modelljahr_maximum();
+            }
+        }
+    }
+
+    /// <summary>
+    /// The master data of one model year. A context keeps the year that SetMetaData gave it, so
+    /// the metadata may be disposed afterwards.
+    /// </summary>
+    public unsafe class LKFMetaData : IDisposable
+    {
+        internal unsafe void* _ptr;
+
+        private Int32 _modelljahr;
+
+        public unsafe LKFMetaData(Int32 modelljahr)
+        {
+            this._modelljahr = modelljahr;
+            this._ptr = (void*)Module1.lkf_alloc_metadata(modelljahr);
+        }
+
+        public Int32 Modelljahr
+        {
+            get
+            {
+                return this._modelljahr;
+            }
+        }
+
+        public unsafe void Dispose()
+        {
+            void* ptr = this._ptr;
+            if (ptr != null)
+            {
+                Module1.lkf_free_metadata((LKF_METADATA*)ptr);
+                this._ptr = (void*)0L;
+            }
+            GC.KeepAlive(this);
+        }
+    }
+
+    /// <summary>
+    /// Reads the intensive-care entries of the context's last IntScoring.
+    /// </summary>
+    public unsafe class LKFIntContext
+    {
+        private LKFContextWithData _context;
+
+        internal LKFIntContext(LKFContextWithData context)
+        {
+            this._context = context;
+        }
+
+        public unsafe UInt32 GetIntAufenthaltCount()
+        {
+            void* contextPtr = this._context._contextPtr;
+            LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
+            UInt32 result = Module1.lkf_int_getanz(ptr);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        public unsafe String GetIntAufenthaltField(UInt32 index, UInt32 field)
+        {
+            void* contextPtr = this._context._contextPtr;
+            LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
+            String result = new String(Module1.lkf_int_getfield(ptr, index, field));
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        public unsafe UInt32 GetIntAufenthaltSAPSCount(UInt32 index)
+        {
+            void* contextPtr = this._context._contextPtr;
+            LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
+            UInt32 result = Module1.lkf_int_getsapsanz(ptr, index);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        public unsafe String GetIntAufenthaltSAPSField(UInt32 index, UInt32 sapsIndex, UInt32 field)
+        {
+            void* contextPtr = this._context._contextPtr;
+            LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
+            String result = new String(Module1.lkf_int_getsapsfield(ptr, index, sapsIndex, field));
+            GC.KeepAlive(this);
+            return result;
+        }
+    }
+
+    /// <summary>
+    /// Reads the statistics rows of the context's last Stat.
+    /// </summary>
+    public unsafe class LKFStatContext
+    {
+        private LKFContextWithData _context;
+
+        internal LKFStatContext(LKFContextWithData context)
+        {
+            this._context = context;
+        }
+
+        public unsafe UInt32 GetStatCount(UInt32 type)
+        {
+            void* contextPtr = this._context._contextPtr;
+            LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
+            UInt32 result = Module1.lkf_stat_getanz(ptr, type);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        public unsafe String GetStatField(UInt32 type, UInt32 index, Int32 field)
+        {
+            void* contextPtr = this._context._contextPtr;
+            LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
+            String result = new String(Module1.lkf_stat_getfield(ptr, type, index, field));
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        public unsafe String GetStatLineName(UInt32 type, UInt32 index)
+        {
+            void* contextPtr = this._context._contextPtr;
+            LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
+            String result = new String(Module1.lkf_stat_getlinename(ptr, type, index));
+            GC.KeepAlive(this);
+            return result;
+        }
+    }
+
+    public class LKFNeoPaedContext
+    {
+        internal LKFContextWithData _context;
+
+        internal LKFNeoPaedContext(LKFContextWithData context)
+        {
+            this._context = context;
+        }
+    }
+
+    /// <summary>
+    /// Hands the engine a callback that reports each allocation and free as a call of the
+    /// managed delegate. The engine reports while the delegate is assigned.
+    /// </summary>
+    public unsafe class LKFMemoryDelegate
+    {
+        private LKFMemoryDelegateFunction _function;
+
+        private LKFUnmanagedMemoryDelegateFunction _unmanagedFunction;
+
+        private Int32 _flags;
+
+        public LKFMemoryDelegate(LKFMemoryDelegateFunction function, Int32 flags)
+        {
+            this._function = function;
+            this._flags = flags;
+            // Kept in a field, so the delegate that the engine holds is not collected.
+            this._unmanagedFunction = new LKFUnmanagedMemoryDelegateFunction(this.Callback);
+        }
+
+        private unsafe void Callback(void* context, sbyte* source, sbyte* name, long ptr, int elem, int siz)
+        {
+            this._function(new String(source), new String(name), ptr, elem, siz);
+        }
+
+        public unsafe void Assign()
+        {
+            Module1.lkf_set_memory_delegate(this._unmanagedFunction, this._flags);
+            GC.KeepAlive(this);
+        }
+
+        public unsafe void Deassign()
+        {
+            Module1.lkf_set_memory_delegate(null, 0);
+            GC.KeepAlive(this);
         }
     }
 }

@@ -24,8 +24,7 @@ namespace prirotec.LKF.errors
 
 		internal ContextError(ContextWithData context, uint errorIndex)
 		{
-			var line = new LKFLine(context.CD.GetError(errorIndex));
-			this._values = line.Elements;
+			this._values = context.CD.GetError(errorIndex).Split('|');
 		}
 
 		/// <summary>

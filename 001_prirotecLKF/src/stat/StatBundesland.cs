@@ -13,9 +13,7 @@ namespace prirotec.LKF.stat
         {
             Name = context.GetLineName(StatType.Bundesland, index);
             CountAufenthalte = context.GetIntValue(StatType.Bundesland, index, StatField.AufCount);
-            // Reads the Amb field from the age-group table at this region's index, not from the
-            // region table.
-            CountAmbulant = context.GetIntValue(StatType.Alter, index, StatField.Amb);
+            CountAmbulant = context.GetIntValue(StatType.Bundesland, index, StatField.Amb);
         }
     }
 }

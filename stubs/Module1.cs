@@ -49,7 +49,7 @@
 //   Outpatient counters: 0 main diagnosis C.., 1 main diagnosis F.., 2 no department, 3 a service.
 // Context values: 1 stays, 2 scored stays, 3 additional lines, 10 flags, 11 model year,
 //   12 billing year, 13 period type, 14 period value; scoring values: 1 total points, 2 mean.
-// Memory report (delegate flags bit 1): "alloc"/"free", key LKF_CONTEXT, LKF_AUFENTHALT or
+// Memory report, while a delegate is set: "alloc"/"free", key LKF_CONTEXT, LKF_AUFENTHALT or
 //   LKF_METADATA, the handle, count 1, size 4096, 512 or 256.
 // Trace: with a level above 0 each check and scoring of a stay (of the traced AUFNR only, when
 //   one is set) writes one line, to the trace file when one is set.
@@ -565,7 +565,7 @@ namespace prirotec.c
 
         public static void lkf_set_memory_delegate(LKFUnmanagedMemoryDelegateFunction function, int flags)
         {
-            _memory = (flags & 1) != 0 ? function : null;
+            _memory = function;
         }
 
         // Metadata and context

@@ -37,15 +37,18 @@
 //   Differences: how many of fields 5 to 15 differ from an X05 that came in.
 // Stay field ids: 2 KANR, 3 AUFNR, 5 age, 14 GESBD, 20 PlausFlag, 21 group, 22 node, 23 BDU,
 //   24 BDO, 25 BDMW, 26 GESAMT, 97 TK.
-// Issue field ids: those of ContextErrorField (2, 3, 4, 6, 16, 40, 72, 101 to 111, 119). Raw
+// Issue field ids: those of ContextErrorField (2, 3, 4, 6, 15, 16, 18, 40, 72, 101 to 111, 119);
+//   15 and 18 are the AUFNRFUCO (field 17) and ABTPOS (field 5) of the X02 that raised it. Raw
 //   error lines (format 6): satzart|code|kanr|aufnr|aufdat|abtfc|feldname|wert|text|massnahme|
 //   akzeptierbar. Filter: errors 0x2 (X) 0x4 (I), warnings the same shifted by 8, infos 0x200000.
 // Intensive care: per intensive-care department of a scored stay; AUFID64 is BMID; one SAPS
 //   entry, ERHEBDAT its DATUM, SCORE = age + 5 a department bed day.
 // Statistics (types 0 KA, 1 Abt, 2 Alter, 3 Bundesland): bands 0-17, 18-44, 45-64, 65-79, 80+;
 //   Bundesland by the first digit of PLZW. Fields: 0 bed days, 1 admissions in the billing year
-//   (all when none is set), 3 discharges, 4 deaths (ENTART T), 7 one-day stays (discharged within
-//   a day), 8 men (M), 9 women (W), 10 stays, 12 outpatient stays (Behandlungsart A); others "".
+//   (all when none is set), 2 admitted before the billing year, 3 discharges, 4 deaths (ENTART
+//   T), 5 not discharged by the end of the billing year (no ENTDAT, or one in a later year; with
+//   no billing year, no ENTDAT), 6 both 2 and 5, 7 one-day stays (discharged within a day),
+//   8 men (M), 9 women (W), 10 stays, 12 outpatient stays (Behandlungsart A); others "".
 //   Outpatient counters: 0 main diagnosis C.., 1 main diagnosis F.., 2 no department, 3 a service.
 // Context values: 1 stays, 2 scored stays, 3 additional lines, 10 flags, 11 model year,
 //   12 billing year, 13 period type, 14 period value; scoring values: 1 total points, 2 mean.
@@ -249,6 +252,7 @@ namespace prirotec.c
         private sealed class Issue : Native
         {
             internal Stay Stay;
+            internal string[] Line;
             internal string Code, Satzart, FeldName, Wert, Abtfc, Text, Massnahme;
             internal int FeldPos;
             internal bool Accepted;
@@ -261,7 +265,9 @@ namespace prirotec.c
                     case 3: return F(Stay.X01, 2);
                     case 4: return F(Stay.X01, 7);
                     case 6: return F(Stay.X01, 9);
+                    case 15: return F(Line, 17);
                     case 16: return F(Stay.X01, 20);
+                    case 18: return F(Line, 5);
                     case 40: return F(Stay.X01, 4);
                     case 72: return Abtfc;
                     case 101: return Satzart;
@@ -386,9 +392,9 @@ namespace prirotec.c
         private static int Plaus(Ctx c, Stay s)
         {
             s.ClearIssues();
-            void Add(string code, string satzart, int pos, string name, string wert, string abtfc, string text, string massnahme)
+            void Add(string code, string satzart, int pos, string name, string wert, string abtfc, string text, string massnahme, string[] line = null)
             {
-                s.Issues.Add(new Issue { Stay = s, Code = code, Satzart = satzart, FeldPos = pos, FeldName = name, Wert = wert, Abtfc = abtfc, Text = text, Massnahme = massnahme });
+                s.Issues.Add(new Issue { Stay = s, Line = line, Code = code, Satzart = satzart, FeldPos = pos, FeldName = name, Wert = wert, Abtfc = abtfc, Text = text, Massnahme = massnahme });
             }
             if (Date(F(s.X01, 4)) == null)
             {
@@ -408,7 +414,7 @@ namespace prirotec.c
             }
             foreach (string[] abt in s.Abt.Where(a => Intensive(a) && F(a, 10) == ""))
             {
-                Add("WI001", "X02", 10, "ENTDAT", "", F(abt, 6), "Intensivabteilung ohne Entlassungsdatum", "Entlassungsdatum der Abteilung melden");
+                Add("WI001", "X02", 10, "ENTDAT", "", F(abt, 6), "Intensivabteilung ohne Entlassungsdatum", "Entlassungsdatum der Abteilung melden", abt);
             }
             if (F(s.X01, 20) == "")
             {
@@ -521,12 +527,17 @@ namespace prirotec.c
 
         private static string StatValue(Ctx c, StatRow row, int field)
         {
+            bool Before(Stay s) => Date(F(s.X01, 4))?.Year < c.Abrechnungsjahr;
+            bool Remaining(Stay s) => F(s.X01, 20) == "" || (c.Abrechnungsjahr != 0 && Date(F(s.X01, 20))?.Year > c.Abrechnungsjahr);
             switch (field)
             {
                 case 0: return row.BedDays.ToString();
                 case 1: return row.Stays.Count(s => c.Abrechnungsjahr == 0 || F(s.X01, 4).StartsWith(c.Abrechnungsjahr.ToString())).ToString();
+                case 2: return row.Stays.Count(Before).ToString();
                 case 3: return row.Stays.Count(s => F(s.X01, 20) != "").ToString();
                 case 4: return row.Stays.Count(s => F(s.X01, 19) == "T").ToString();
+                case 5: return row.Stays.Count(Remaining).ToString();
+                case 6: return row.Stays.Count(s => Before(s) && Remaining(s)).ToString();
                 case 7: return row.Stays.Count(s => F(s.X01, 20) != "" && BedDays(s) <= 1).ToString();
                 case 8: return row.Stays.Count(s => F(s.X01, 9) == "M").ToString();
                 case 9: return row.Stays.Count(s => F(s.X01, 9) == "W").ToString();

@@ -35,6 +35,7 @@ namespace prirotec.Tests
                 Assert.Null(context.IntContext);
                 var ka = context.StatContext.KA;
                 Assert.Equal(new[] { 8, 4, 3, 1, 2 }, new[] { ka.BTGES, ka.AUFGES, ka.ENTGES, ka.VERSTGES, ka.ETPGES });
+                Assert.Equal(new[] { 0, 1, 0 }, new[] { ka.VVVGES, ka.AJVGES, ka.GPPATGES });
                 Assert.Equal(new[] { 1, 0, 0, 1 }, new[] { ka.ambChemo, ka.ambPsych, ka.ambZAE, ka.ambTKL });
                 var altersgruppen = context.StatContext.Altersgruppen;
                 Assert.Equal(new[] { "0-17", "18-44", "45-64", "65-79", "80+" }, altersgruppen.Select(a => a.Name));
@@ -46,10 +47,14 @@ namespace prirotec.Tests
             }
             using (var context = new ContextForStat())
             {
-                context.AddBuffer(Encoding.UTF8.GetBytes(Data.Text));
-                context.Abrechnungsjahr = 2023;
+                // 1001 admitted in 2023 and discharged in 2024; 1003 admitted in 2023 and not discharged.
+                context.AddBuffer(Encoding.UTF8.GetBytes(Data.Text.Replace("20240110", "20231220").Replace("20240301", "20231201")));
+                context.Abrechnungsjahr = 2024;
                 context.Scoring(false, true);
-                Assert.Equal(0, context.StatContext.KA.AUFGES);
+                var ka = context.StatContext.KA;
+                Assert.Equal(new[] { 2, 2, 1, 1 }, new[] { ka.AUFGES, ka.VVVGES, ka.AJVGES, ka.GPPATGES });
+                var intensive = context.StatContext.Abteilungen["IN01"];
+                Assert.Equal(new[] { 1, 0 }, new[] { intensive.VVV, intensive.GPPAT });
             }
         }
 

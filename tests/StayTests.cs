@@ -42,6 +42,7 @@ namespace prirotec.Tests
         {
             var context = new Context { Modelljahr = 2024 };
             var aufenthalt = Data.Stay();
+            aufenthalt.GetAbteilung(0).AUFNRFUCO = "2001";
             context.Execute(aufenthalt);
 
             var warning = Assert.Single(aufenthalt.Issues);
@@ -52,6 +53,7 @@ namespace prirotec.Tests
             Assert.Equal(ErrorFacility.Int, warning.ErrorFacility);
             Assert.Equal("IN01", warning.ABTFC);
             Assert.Equal("X02", warning.Satzart);
+            Assert.Equal(new[] { "001", "2001" }, new[] { warning.ChildIdent, warning.FucoAufNr });
             Assert.True(warning.Akzeptierbar);
             Assert.NotEmpty(warning.Massnahme);
 

@@ -28,6 +28,10 @@ namespace prirotec.Tests
             aufenthalt.AddAkWarn(akwarn);
             Assert.Equal(new[] { "X06||||||WI001", "X06|K901|1234||20240110||WI001" }, aufenthalt.Lines.Skip(4));
             Assert.Equal("002", aufenthalt.AddAbteilung(new Abteilung("CH01", "20240112")).ABTPOS);
+
+            var eingelesen = new Aufenthalt("X01|K901|1234|B|20240101|1200");
+            eingelesen.AddDiagnose(new Diagnose("E11.9", false));
+            Assert.Equal("X03|K901|1234|B|20240101|E11.9|Z|D", eingelesen.Lines.Last());
         }
 
         [Fact]
@@ -144,6 +148,10 @@ namespace prirotec.Tests
             Assert.All(aufenthalt.Lines, line => Assert.Equal("999", line.Split('|')[2]));
             Assert.Equal("X05|K901|999||20240110|MELAA|AA010|1000|600|0|0|0|2400|0|0|4000", aufenthalt.ResultLine.Line);
             Assert.Equal(4000, aufenthalt.Result.GESAMT);
+
+            aufenthalt.GebDat = "x";
+            aufenthalt.Execute(context);
+            Assert.Null(aufenthalt.ResultLine);
         }
 
         [Fact]

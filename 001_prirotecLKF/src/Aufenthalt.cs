@@ -515,9 +515,7 @@ namespace prirotec.LKF
 			}
 			C.Scoring(context.C);
 			var x05 = C.LineRESULT;
-			if (!string.IsNullOrEmpty(x05)) {
-				_x05 = new LKFLine(x05, this);
-			}
+			_x05 = string.IsNullOrEmpty(x05) ? null : new LKFLine(x05, this);
 		}
 		/// <summary>
 		/// Scoring runs only when PlausFlag sorts below "4" as a string; otherwise only the result
@@ -530,9 +528,7 @@ namespace prirotec.LKF
 				Scoring(context);
 			} else {
 				var x05 = C.LineRESULT;
-				if (!string.IsNullOrEmpty(x05)) {
-					_x05 = new LKFLine(x05, this);
-				}
+				_x05 = string.IsNullOrEmpty(x05) ? null : new LKFLine(x05, this);
 			}
 		}
 
@@ -551,9 +547,7 @@ namespace prirotec.LKF
 			}
 			C.Scoring();
 			var x05 = C.LineRESULT;
-			if (!string.IsNullOrEmpty(x05)) {
-				_x05 = new LKFLine(x05, this);
-			}
+			_x05 = string.IsNullOrEmpty(x05) ? null : new LKFLine(x05, this);
 		}
 		public void Execute()
 		{
@@ -562,9 +556,7 @@ namespace prirotec.LKF
 				Scoring();
 			} else {
 				var x05 = C.LineRESULT;
-				if (!string.IsNullOrEmpty(x05)) {
-					_x05 = new LKFLine(x05, this);
-				}
+				_x05 = string.IsNullOrEmpty(x05) ? null : new LKFLine(x05, this);
 			}
 		}
 

@@ -102,11 +102,11 @@ namespace prirotec.LKF
         public IEnumerable<string> Lines { get { return LKFLines.Select(l => l.Line); } }
 
         /// <summary>
-        /// Overwrites any existing file. The writer is not closed if enumerating throws.
+        /// Overwrites any existing file.
         /// </summary>
         public void WriteDataFile(string outputPath)
         {
-            var file = new StreamWriter(outputPath, false);
+            using var file = new StreamWriter(outputPath, false);
 
             foreach (var line in Lines)
                 file.WriteLine(line);
@@ -237,12 +237,9 @@ namespace prirotec.LKF
             return new ContextErrorStringList(this, flags, fields);
         }
 
-        /// <summary>
-        /// Despite its name, this overload returns the object list, the same as GetErrors(flags).
-        /// </summary>
-        public ContextErrorObjectList GetErrorStrings(ContextErrorFlags flags)
+        public ContextErrorStringList GetErrorStrings(ContextErrorFlags flags)
         {
-            return new ContextErrorObjectList(this, flags, (int[])null);
+            return new ContextErrorStringList(this, flags, (int[])null);
         }
 
         /// <summary>

@@ -38,6 +38,11 @@ namespace prirotec.LKF
 
             _keyParts = new string[keyPartLength];
 
+            if (_elements == null)
+            {
+                _elements = _line.Split('|');
+            }
+
             if (_replace == null)
             {
                 // Without edits, a line shorter than keyPartLength yields all nulls rather than a

@@ -428,7 +428,7 @@ namespace prirotec.c
         {
             // Each line is fed to the engine separately. ReadLine drops the line terminators, so
             // the engine never receives them.
-            StreamReader streamReader = new StreamReader(fileName);
+            using StreamReader streamReader = new StreamReader(fileName);
             if (!streamReader.EndOfStream)
             {
                 do
@@ -438,8 +438,6 @@ namespace prirotec.c
                 }
                 while (!streamReader.EndOfStream);
             }
-            // The reader is closed only on the normal path. If AddLine throws, the file stays open
-            // until the reader is finalized.
             streamReader.Close();
             GC.KeepAlive(this);
         }
@@ -482,9 +480,8 @@ namespace prirotec.c
 
         public void WriteFile(LKFContextFileType fileType, String outputFileName)
         {
-            // Writes through the StreamWriter overload. The writer is flushed and closed only if
-            // that overload returns normally.
-            StreamWriter streamWriter = new StreamWriter(outputFileName);
+            // Writes through the StreamWriter overload.
+            using StreamWriter streamWriter = new StreamWriter(outputFileName);
             this.WriteFile(fileType, streamWriter);
             streamWriter.Close();
             GC.KeepAlive(this);
@@ -501,7 +498,7 @@ namespace prirotec.c
 
         public void WriteCSVFile(Int32[] fields, String outputFileName)
         {
-            StreamWriter streamWriter = new StreamWriter(outputFileName);
+            using StreamWriter streamWriter = new StreamWriter(outputFileName);
             this.WriteCSVFile(fields, streamWriter);
             streamWriter.Close();
             GC.KeepAlive(this);

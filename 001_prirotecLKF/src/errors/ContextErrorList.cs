@@ -11,8 +11,8 @@ namespace prirotec.LKF.errors
 		private ContextErrorFlags _flags;
 		protected int[] _errorFields;
 
-		public static readonly ContextErrorFlags AllErrors = ContextErrorFlags.errorGeneral | ContextErrorFlags.errorMBDS | ContextErrorFlags.errorIntScor | ContextErrorFlags.errorKasKore | ContextErrorFlags.errorGG | ContextErrorFlags.errorBericht;
-		public static readonly ContextErrorFlags AllWarnings = ContextErrorFlags.warningGeneral | ContextErrorFlags.warningMBDS | ContextErrorFlags.warningIntScor | ContextErrorFlags.warningKasKore | ContextErrorFlags.warningGG | ContextErrorFlags.warningBericht;
+		public static readonly ContextErrorFlags AllErrors = ContextErrorFlags.errorGeneral | ContextErrorFlags.errorMBDS | ContextErrorFlags.errorIntScor | ContextErrorFlags.errorKasKore | ContextErrorFlags.errorGG | ContextErrorFlags.errorBericht | ContextErrorFlags.errorAntiInfectiva;
+		public static readonly ContextErrorFlags AllWarnings = ContextErrorFlags.warningGeneral | ContextErrorFlags.warningMBDS | ContextErrorFlags.warningIntScor | ContextErrorFlags.warningKasKore | ContextErrorFlags.warningGG | ContextErrorFlags.warningBericht | ContextErrorFlags.warningAntiInfectiva;
 		public static readonly ContextErrorFlags AllInfos = ContextErrorFlags.infoMBDS;
 		public static readonly ContextErrorFlags All = AllErrors | AllWarnings | AllInfos;
 

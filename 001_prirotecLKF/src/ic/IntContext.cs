@@ -43,14 +43,13 @@ namespace prirotec.LKF.ic
 		}
 
 		/// <summary>
-		/// sapsIndex is not used here; the first SAPS entry is always read. Returns "" when there
-		/// are no entries.
+		/// Returns "" when there are no entries.
 		/// </summary>
 		internal string GetSAPSData(uint index, uint sapsIndex, IntContextField field)
 		{
 			if (_intContext.GetIntAufenthaltSAPSCount(index) > 0)
 			{
-				return _intContext.GetIntAufenthaltSAPSField(index, 0, (uint)field);
+				return _intContext.GetIntAufenthaltSAPSField(index, sapsIndex, (uint)field);
 			}
 
 			return "";

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
-using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
-using prirotec.c;
 
 namespace prirotec.c
 {
@@ -23,7 +21,7 @@ namespace prirotec.c
 
         public unsafe LKFContext()
         {
-            this._contextPtr = (void*)Module1.lkf_alloc_context();
+            this._contextPtr = Module1.lkf_alloc_context();
         }
 
         private void DestroyContext()
@@ -36,11 +34,11 @@ namespace prirotec.c
             // The pointer is copied to a local, passed to the native free and then set to null, so
             // a second call (Dispose after Debug_Free, or Dispose twice) finds null and does
             // nothing.
-            void* local_0 = this._contextPtr;
-            if (local_0 != null)
+            void* contextPtr = this._contextPtr;
+            if (contextPtr != null)
             {
-                Module1.lkf_free_context((LKF_CONTEXT*)local_0);
-                this._contextPtr = (void*)0L;
+                Module1.lkf_free_context((LKF_CONTEXT*)contextPtr);
+                this._contextPtr = null;
             }
         }
 
@@ -53,10 +51,9 @@ namespace prirotec.c
 
             set
             {
-                // Masking with -33 clears bit 5 (value 32) and keeps all other bits. For example,
-                // a value of 0x25 is stored and passed on as 0x05, so the Flags getter never
-                // reports that bit.
-                Int32 flags = value & -33;
+                // Clears the UTF8 bit (0x20) and keeps all other bits. For example, a value of 0x25
+                // is stored and passed on as 0x05, so the Flags getter never reports that bit.
+                Int32 flags = value & ~(Int32)LKFContextFlags.UTF8;
                 this._flags = flags;
                 void* contextPtr = this._contextPtr;
                 Module1.lkf_set_contextflags((LKF_CONTEXT*)contextPtr, flags);
@@ -112,7 +109,7 @@ namespace prirotec.c
             if (contextPtr != null)
             {
                 Module1.lkf_free_context((LKF_CONTEXT*)contextPtr);
-                this._contextPtr = (void*)0L;
+                this._contextPtr = null;
             }
         }
 
@@ -121,14 +118,14 @@ namespace prirotec.c
             // Writes the LKFContext field directly. LKFContextWithData declares its own
             // _abrechnungsjahr that hides this one, so that copy is left unchanged here.
             this._abrechnungsjahr = jahr;
-            // Bit 5 (value 32) is cleared here as in the Flags setter; callers can never switch it
-            // on through this method.
-            Int32 flags2 = flags & -33;
+            // The UTF8 bit is cleared here as in the Flags setter; callers can never switch it on
+            // through this method.
+            Int32 nativeFlags = flags & ~(Int32)LKFContextFlags.UTF8;
             void* contextPtr = this._contextPtr;
             LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
             // The period type is narrowed to a signed byte for the native call, so enum values
             // outside -128..127 would wrap.
-            Module1.lkf_set_contextparameters(ptr, jahr, period_val, lfdnr, (SByte)type, flags2);
+            Module1.lkf_set_contextparameters(ptr, jahr, period_val, lfdnr, (SByte)type, nativeFlags);
             GC.KeepAlive(this);
         }
 
@@ -139,9 +136,7 @@ namespace prirotec.c
             // Passes a null file name with zero arguments before the level is set. What the engine
             // does with a null trace file is decided on the native side.
             Module1.lkf_set_debug_tracefile(ptr, null, 0, 0);
-            void* contextPtr2 = this._contextPtr;
-            LKF_CONTEXT* ptr2 = (LKF_CONTEXT*)contextPtr2;
-            Module1.lkf_trace_setLevel(ptr2, facility, level);
+            Module1.lkf_trace_setLevel(ptr, facility, level);
             GC.KeepAlive(this);
         }
 
@@ -159,7 +154,7 @@ namespace prirotec.c
             {
                 void* contextPtr = this._contextPtr;
                 LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
-                Module1.lkf_trace_setAufenthalt(ptr, (sbyte*)0L);
+                Module1.lkf_trace_setAufenthalt(ptr, null);
             }
             else
             {
@@ -167,11 +162,10 @@ namespace prirotec.c
                 // current code page are replaced. The buffer is freed straight after the call; the
                 // engine must copy the string if it wants to keep it.
                 IntPtr hglobal = Marshal.StringToHGlobalAnsi(patid);
-                sbyte* ptr3 = (sbyte*)hglobal.ToPointer();
-                void* contextPtr2 = this._contextPtr;
-                LKF_CONTEXT* ptr4 = (LKF_CONTEXT*)contextPtr2;
-                Module1.lkf_trace_setAufenthalt(ptr4, ptr3);
-                Marshal.FreeHGlobal((IntPtr)(void*)ptr3);
+                sbyte* patidPtr = (sbyte*)hglobal.ToPointer();
+                void* contextPtr = this._contextPtr;
+                Module1.lkf_trace_setAufenthalt((LKF_CONTEXT*)contextPtr, patidPtr);
+                Marshal.FreeHGlobal(hglobal);
             }
             GC.KeepAlive(this);
         }
@@ -182,9 +176,8 @@ namespace prirotec.c
             LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
             // Reads the raw pointer of metaData without a null check, so a null argument throws
             // NullReferenceException before any native call is made.
-            void* ptr2 = (void*)metaData._ptr;
-            LKF_METADATA* ptr3 = (LKF_METADATA*)ptr2;
-            Module1.lkf_set_modelljahr_stamm(ptr, ptr3);
+            void* metaDataPtr = metaData._ptr;
+            Module1.lkf_set_modelljahr_stamm(ptr, (LKF_METADATA*)metaDataPtr);
             // The model year is cached only on this path; the Modelljahr getter reports the last
             // metadata that was applied.
             this._modelljahr = metaData.Modelljahr;
@@ -204,12 +197,12 @@ namespace prirotec.c
         {
             void* contextPtr = this._contextPtr;
             LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
-            sbyte* ptr2 = Module1.lkf_get_outofmemorytext(ptr);
+            sbyte* text = Module1.lkf_get_outofmemorytext(ptr);
             GC.KeepAlive(this);
             // Null while the engine has not run out of memory.
-            if (ptr2 != null)
+            if (text != null)
             {
-                return new String(ptr2);
+                return new String(text);
             }
             return null;
         }
@@ -231,12 +224,11 @@ namespace prirotec.c
             }
         }
 
-        [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] Boolean A_0)
+        protected virtual void Dispose(Boolean disposing)
         {
             // Both branches end in FreeContext, so explicit disposal and the finalizer path
             // release the context in the same way.
-            if (A_0)
+            if (disposing)
             {
                 this.DestroyContext();
             }
@@ -274,23 +266,9 @@ namespace prirotec.c
 
         public LKFContextWithData()
         {
-            // Standard constructor guard: if the body throws before the flag is set, the base
-            // context is disposed so it is not left half built.
-            Boolean buildin_dispose_controlled_path = false;
-            try
-            {
-                this._lastImportCharCount = 0;
-                this._lastImportErrorCount = 0;
-                this._lastImportLineCount = 0;
-                buildin_dispose_controlled_path = true;
-            }
-            finally
-            {
-                if (!buildin_dispose_controlled_path)
-                {
-                    base.Dispose(true);
-                }
-            }
+            this._lastImportCharCount = 0;
+            this._lastImportErrorCount = 0;
+            this._lastImportLineCount = 0;
         }
 
         public UInt32 AufenthaltCount
@@ -364,9 +342,7 @@ namespace prirotec.c
             // Any other value is treated as success.
             if (Module1.lkf_int_scoring(ptr) == -99999999)
             {
-                String outOfMemoryText = this.GetOutOfMemoryText();
-                LKFMemoryException ex = new LKFMemoryException(outOfMemoryText);
-                throw ex;
+                throw new LKFMemoryException(this.GetOutOfMemoryText());
             }
             return new LKFIntContext(this);
         }
@@ -399,14 +375,14 @@ namespace prirotec.c
         {
             void* contextPtr = this._contextPtr;
             LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
-            LKF_AUFENTHALT* ptr2 = Module1.lkf_get_aufenthalt(ptr, index);
+            LKF_AUFENTHALT* aufenthaltPtr = Module1.lkf_get_aufenthalt(ptr, index);
             // A null result, for example when the index is past AufenthaltCount, is returned as
             // null rather than thrown. The returned stay wraps engine-owned memory and is never
             // freed by the wrapper.
-            if (ptr2 != null)
+            if (aufenthaltPtr != null)
             {
                 GC.KeepAlive(this);
-                return new LKFAufenthalt(this, ptr2);
+                return new LKFAufenthalt(this, aufenthaltPtr);
             }
             return null;
         }
@@ -416,11 +392,10 @@ namespace prirotec.c
             // The line is converted to an ANSI copy that is freed right after the call, so the
             // engine must copy any data it keeps.
             IntPtr hglobal = Marshal.StringToHGlobalAnsi(line);
-            sbyte* ptr = (sbyte*)hglobal.ToPointer();
+            sbyte* linePtr = (sbyte*)hglobal.ToPointer();
             void* contextPtr = this._contextPtr;
-            LKF_CONTEXT* ptr2 = (LKF_CONTEXT*)contextPtr;
-            Module1.lkf_add_line(ptr2, ptr);
-            Marshal.FreeHGlobal((IntPtr)(void*)ptr);
+            Module1.lkf_add_line((LKF_CONTEXT*)contextPtr, linePtr);
+            Marshal.FreeHGlobal(hglobal);
             GC.KeepAlive(this);
         }
 
@@ -429,14 +404,9 @@ namespace prirotec.c
             // Each line is fed to the engine separately. ReadLine drops the line terminators, so
             // the engine never receives them.
             using StreamReader streamReader = new StreamReader(fileName);
-            if (!streamReader.EndOfStream)
+            while (!streamReader.EndOfStream)
             {
-                do
-                {
-                    String text = streamReader.ReadLine();
-                    this.AddLine(text);
-                }
-                while (!streamReader.EndOfStream);
+                this.AddLine(streamReader.ReadLine());
             }
             streamReader.Close();
             GC.KeepAlive(this);
@@ -462,16 +432,15 @@ namespace prirotec.c
                 {
                     length--;
                 }
-                sbyte* ptr = (sbyte*)Module1.hh((UInt64)(length + 1));
-                Marshal.Copy(buffer, start, (IntPtr)(void*)ptr, length);
-                ptr[length] = 0;
+                sbyte* linePtr = (sbyte*)NativeMemory.Alloc((nuint)(length + 1));
+                Marshal.Copy(buffer, start, (IntPtr)linePtr, length);
+                linePtr[length] = 0;
                 void* contextPtr = this._contextPtr;
-                LKF_CONTEXT* ptr2 = (LKF_CONTEXT*)contextPtr;
-                if (Module1.lkf_add_line(ptr2, ptr) != 0)
+                if (Module1.lkf_add_line((LKF_CONTEXT*)contextPtr, linePtr) != 0)
                 {
                     this._lastImportErrorCount++;
                 }
-                Module1.delete((void*)ptr);
+                NativeMemory.Free(linePtr);
                 this._lastImportLineCount++;
                 start = end + 1;
             }
@@ -555,34 +524,20 @@ namespace prirotec.c
             {
                 void* contextPtr = this._contextPtr;
                 LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
-                Module1.lkf_setErrorFormat(ptr, facility, 0U, (UInt32*)0L);
+                Module1.lkf_setErrorFormat(ptr, facility, 0U, null);
             }
             else
             {
-                UInt64 num = (UInt64)fields.Length;
-                UInt64 n;
-                // Guards the byte count calculation against overflow: lengths above
-                // UInt64.MaxValue / 4 ask for UInt64.MaxValue bytes, so the allocation fails
-                // instead of wrapping to a small buffer. For example, 3 fields give 12 bytes.
-                if (num <= 4611686018427387903UL)
-                {
-                    n = num * 4UL;
-                }
-                else
-                {
-                    n = UInt64.MaxValue;
-                }
-                UInt32* ptr2 = (UInt32*)Module1.hh(n);
-                IntPtr intPtr = new IntPtr((void*)ptr2);
+                UInt32* fieldsPtr = (UInt32*)NativeMemory.Alloc((nuint)fields.Length, sizeof(UInt32));
                 // Signed Int32 values are copied bit for bit into the UInt32 buffer, so a value of
                 // -1 reaches the engine as 0xFFFFFFFF.
-                Marshal.Copy(fields, 0, intPtr, fields.Length);
-                void* contextPtr2 = this._contextPtr;
-                LKF_CONTEXT* ptr4 = (LKF_CONTEXT*)contextPtr2;
-                Module1.lkf_setErrorFormat(ptr4, facility, (UInt32)fields.Length, ptr2);
+                Marshal.Copy(fields, 0, (IntPtr)fieldsPtr, fields.Length);
+                void* contextPtr = this._contextPtr;
+                LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
+                Module1.lkf_setErrorFormat(ptr, facility, (UInt32)fields.Length, fieldsPtr);
                 // The temporary buffer is released after the call, so the engine must copy the
                 // field list if it keeps it.
-                Module1.delete((void*)ptr2);
+                NativeMemory.Free(fieldsPtr);
             }
             GC.KeepAlive(this);
         }
@@ -648,7 +603,7 @@ namespace prirotec.c
                 LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
                 // Index 0 with a null output pointer asks only for the total count, with no
                 // per-item detail.
-                UInt32 result = Module1.lkf_context_GetErrorAnz(ptr, 0U, (UInt32*)0L);
+                UInt32 result = Module1.lkf_context_GetErrorAnz(ptr, 0U, null);
                 GC.KeepAlive(this);
                 return result;
             }
@@ -660,7 +615,7 @@ namespace prirotec.c
             {
                 void* contextPtr = this._contextPtr;
                 LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
-                UInt32 result = Module1.lkf_context_GetWarningAnz(ptr, 0U, (UInt32*)0L);
+                UInt32 result = Module1.lkf_context_GetWarningAnz(ptr, 0U, null);
                 GC.KeepAlive(this);
                 return result;
             }
@@ -696,7 +651,7 @@ namespace prirotec.c
             {
                 void* contextPtr = this._contextPtr;
                 LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
-                UInt32 result = Module1.lkf_context_GetHinweisAnz(ptr, 0U, (UInt32*)0L);
+                UInt32 result = Module1.lkf_context_GetHinweisAnz(ptr, 0U, null);
                 GC.KeepAlive(this);
                 return result;
             }
@@ -752,11 +707,11 @@ namespace prirotec.c
         {
             void* contextPtr = this._contextPtr;
             LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
-            UInt32 num = Module1.lkf_get_contextvalue(ptr, contextvalue);
+            UInt32 value = Module1.lkf_get_contextvalue(ptr, contextvalue);
             GC.KeepAlive(this);
             // The unsigned native value is reinterpreted as signed, so values above Int32.MaxValue
             // come back negative.
-            return (Int32)num;
+            return (Int32)value;
         }
 
         public unsafe Double GetContextScoringValue(UInt32 contextvalue)
@@ -793,8 +748,8 @@ namespace prirotec.c
             this.Abrechnungsjahr = jahr;
             void* contextPtr = this._contextPtr;
             LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
-            Int32 flags2 = flags & -33;
-            Module1.lkf_set_contextparameters(ptr, jahr, period_val, lfdnr, (SByte)type, flags2);
+            Int32 nativeFlags = flags & ~(Int32)LKFContextFlags.UTF8;
+            Module1.lkf_set_contextparameters(ptr, jahr, period_val, lfdnr, (SByte)type, nativeFlags);
             GC.KeepAlive(this);
         }
     }
@@ -844,7 +799,7 @@ namespace prirotec.c
         {
             void* contextPtr = context._contextPtr;
             LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
-            this._aufenthaltPtr = (void*)Module1.lkf_alloc_aufenthalt_context(ptr);
+            this._aufenthaltPtr = Module1.lkf_alloc_aufenthalt_context(ptr);
             this._contextWithData = null;
             this._plausContext = context;
         }
@@ -868,8 +823,7 @@ namespace prirotec.c
             void* contextPtr = context._contextPtr;
             LKF_CONTEXT* ptr = (LKF_CONTEXT*)contextPtr;
             void* aufenthaltPtr = this._aufenthaltPtr;
-            LKF_AUFENTHALT* ptr2 = (LKF_AUFENTHALT*)aufenthaltPtr;
-            Module1.lkf_insert_aufenthalt(ptr, ptr2);
+            Module1.lkf_insert_aufenthalt(ptr, (LKF_AUFENTHALT*)aufenthaltPtr);
             GC.KeepAlive(this);
         }
 
@@ -884,7 +838,7 @@ namespace prirotec.c
                 {
                     LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
                     Module1.lkf_free_aufenthalt(ptr);
-                    this._aufenthaltPtr = (void*)0L;
+                    this._aufenthaltPtr = null;
                 }
             }
         }
@@ -943,18 +897,15 @@ namespace prirotec.c
             {
                 void* aufenthaltPtr = this._aufenthaltPtr;
                 LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
-                UInt32 result = Module1.lkf_auf_get_diaganz(ptr);
+                UInt32 diagCount = Module1.lkf_auf_get_diaganz(ptr);
                 GC.KeepAlive(this);
                 // Secondary diagnoses are the total diagnosis count minus the main-diagnosis
                 // count. For example, 5 diagnoses with 1 main one give 4. The subtraction is
                 // unsigned, so if the main count were ever larger the result would wrap to a huge
                 // number.
-                void* aufenthaltPtr2 = this._aufenthaltPtr;
-                LKF_AUFENTHALT* ptr2 = (LKF_AUFENTHALT*)aufenthaltPtr2;
-                UInt32 result2 = Module1.lkf_auf_get_hdiaganz(ptr2);
+                UInt32 hdiagCount = Module1.lkf_auf_get_hdiaganz(ptr);
                 GC.KeepAlive(this);
-                UInt32 result3 = result - result2;
-                return result3;
+                return diagCount - hdiagCount;
             }
         }
 
@@ -1008,39 +959,20 @@ namespace prirotec.c
 
         public unsafe Boolean Select
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get
             {
                 void* aufenthaltPtr = this._aufenthaltPtr;
                 LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
-                Boolean result;
-                if (Module1.lkf_auf_is_marked(ptr) == 0)
-                {
-                    result = false;
-                }
-                else
-                {
-                    result = true;
-                }
+                Boolean result = Module1.lkf_auf_is_marked(ptr) != 0;
                 GC.KeepAlive(this);
                 return result;
             }
 
-            [param: MarshalAs(UnmanagedType.U1)]
             set
             {
-                Int32 mark;
-                if (value)
-                {
-                    mark = 1;
-                }
-                else
-                {
-                    mark = 0;
-                }
                 void* aufenthaltPtr = this._aufenthaltPtr;
                 LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
-                Module1.lkf_auf_mark(ptr, mark);
+                Module1.lkf_auf_mark(ptr, value ? 1 : 0);
                 GC.KeepAlive(this);
             }
         }
@@ -1051,13 +983,13 @@ namespace prirotec.c
             {
                 void* aufenthaltPtr = this._aufenthaltPtr;
                 LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
-                LKF_SATZART_ERROR* ptr2 = Module1.lkf_auf_getSatzartError(ptr);
-                if (ptr2 == null)
+                LKF_SATZART_ERROR* errorPtr = Module1.lkf_auf_getSatzartError(ptr);
+                if (errorPtr == null)
                 {
                     GC.KeepAlive(this);
                     return null;
                 }
-                return new LKFAufenthaltError(this, ptr2);
+                return new LKFAufenthaltError(this, errorPtr);
             }
         }
 
@@ -1067,13 +999,13 @@ namespace prirotec.c
             {
                 void* aufenthaltPtr = this._aufenthaltPtr;
                 LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
-                LKF_ERROR_LIST* ptr2 = Module1.lkf_auf_firstmeldediag(ptr);
-                if (ptr2 == null)
+                LKF_ERROR_LIST* meldeDiagPtr = Module1.lkf_auf_firstmeldediag(ptr);
+                if (meldeDiagPtr == null)
                 {
                     GC.KeepAlive(this);
                     return null;
                 }
-                return new LKFAufenthaltMeldeDiag(this, ptr2);
+                return new LKFAufenthaltMeldeDiag(this, meldeDiagPtr);
             }
         }
 
@@ -1091,20 +1023,11 @@ namespace prirotec.c
 
         public unsafe Boolean IsOptimizable
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get
             {
                 void* aufenthaltPtr = this._aufenthaltPtr;
                 LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
-                Boolean result;
-                if (Module1.lkf_auf_is_optimizable(ptr) == 0)
-                {
-                    result = false;
-                }
-                else
-                {
-                    result = true;
-                }
+                Boolean result = Module1.lkf_auf_is_optimizable(ptr) != 0;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -1114,11 +1037,11 @@ namespace prirotec.c
         {
             void* aufenthaltPtr = this._aufenthaltPtr;
             LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
-            UInt32 num = Module1.lkf_auf_get_abtanz(ptr);
+            UInt32 count = Module1.lkf_auf_get_abtanz(ptr);
             GC.KeepAlive(this);
             // Indexes at or beyond the engine's current count give null. The child only stores the
             // index, so it goes stale if the stay's data changes afterwards.
-            if (index < num)
+            if (index < count)
             {
                 return new LKFAufenthaltAbteilung(this, index);
             }
@@ -1129,9 +1052,9 @@ namespace prirotec.c
         {
             void* aufenthaltPtr = this._aufenthaltPtr;
             LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
-            UInt32 num = Module1.lkf_auf_get_diaganz(ptr);
+            UInt32 count = Module1.lkf_auf_get_diaganz(ptr);
             GC.KeepAlive(this);
-            if (index < num)
+            if (index < count)
             {
                 return new LKFAufenthaltDiagnose(this, index);
             }
@@ -1142,9 +1065,9 @@ namespace prirotec.c
         {
             void* aufenthaltPtr = this._aufenthaltPtr;
             LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
-            UInt32 num = Module1.lkf_auf_get_melanz(ptr);
+            UInt32 count = Module1.lkf_auf_get_melanz(ptr);
             GC.KeepAlive(this);
-            if (index < num)
+            if (index < count)
             {
                 return new LKFAufenthaltMEL(this, index);
             }
@@ -1155,9 +1078,9 @@ namespace prirotec.c
         {
             void* aufenthaltPtr = this._aufenthaltPtr;
             LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
-            UInt32 num = Module1.lkf_auf_get_subgruppenanz(ptr);
+            UInt32 count = Module1.lkf_auf_get_subgruppenanz(ptr);
             GC.KeepAlive(this);
-            if (index < num)
+            if (index < count)
             {
                 return new LKFAufenthaltSubgruppe(this, index);
             }
@@ -1168,9 +1091,9 @@ namespace prirotec.c
         {
             void* aufenthaltPtr = this._aufenthaltPtr;
             LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
-            UInt32 num = Module1.lkf_auf_get_akwarnanz(ptr);
+            UInt32 count = Module1.lkf_auf_get_akwarnanz(ptr);
             GC.KeepAlive(this);
-            if (index < num)
+            if (index < count)
             {
                 return new LKFAufenthaltAkWarn(this, index);
             }
@@ -1181,9 +1104,9 @@ namespace prirotec.c
         {
             void* aufenthaltPtr = this._aufenthaltPtr;
             LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
-            UInt32 num = Module1.lkf_auf_getintlineanz(ptr);
+            UInt32 count = Module1.lkf_auf_getintlineanz(ptr);
             GC.KeepAlive(this);
-            if (index < num)
+            if (index < count)
             {
                 return new LKFAufenthaltIntLine(this, index);
             }
@@ -1201,11 +1124,10 @@ namespace prirotec.c
         public unsafe void AddLine(String line)
         {
             IntPtr hglobal = Marshal.StringToHGlobalAnsi(line);
-            sbyte* ptr = (sbyte*)hglobal.ToPointer();
+            sbyte* linePtr = (sbyte*)hglobal.ToPointer();
             void* aufenthaltPtr = this._aufenthaltPtr;
-            LKF_AUFENTHALT* ptr2 = (LKF_AUFENTHALT*)aufenthaltPtr;
-            Module1.lkf_add_line_auf(ptr2, ptr);
-            Marshal.FreeHGlobal((IntPtr)(void*)ptr);
+            Module1.lkf_add_line_auf((LKF_AUFENTHALT*)aufenthaltPtr, linePtr);
+            Marshal.FreeHGlobal(hglobal);
             GC.KeepAlive(this);
         }
 
@@ -1259,7 +1181,6 @@ namespace prirotec.c
 
         public unsafe Boolean TK
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get
             {
                 void* aufenthaltPtr = this._aufenthaltPtr;
@@ -1403,8 +1324,7 @@ namespace prirotec.c
             void* aufenthaltPtr = this._aufenthaltPtr;
             LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
             void* contextPtr = context._contextPtr;
-            LKF_CONTEXT* ptr2 = (LKF_CONTEXT*)contextPtr;
-            Int32 result = Module1.lkf_plaus(ptr2, ptr);
+            Int32 result = Module1.lkf_plaus((LKF_CONTEXT*)contextPtr, ptr);
             GC.KeepAlive(this);
             return result;
         }
@@ -1416,8 +1336,7 @@ namespace prirotec.c
             // Uses the context the stay was created with or found in. AttachToContext does not
             // change this context.
             void* contextPtr = this._plausContext._contextPtr;
-            LKF_CONTEXT* ptr2 = (LKF_CONTEXT*)contextPtr;
-            Int32 result = Module1.lkf_plaus(ptr2, ptr);
+            Int32 result = Module1.lkf_plaus((LKF_CONTEXT*)contextPtr, ptr);
             GC.KeepAlive(this);
             return result;
         }
@@ -1427,8 +1346,7 @@ namespace prirotec.c
             void* aufenthaltPtr = this._aufenthaltPtr;
             LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
             void* contextPtr = context._contextPtr;
-            LKF_CONTEXT* ptr2 = (LKF_CONTEXT*)contextPtr;
-            Int32 result = Module1.lkf_scoring(ptr2, ptr);
+            Int32 result = Module1.lkf_scoring((LKF_CONTEXT*)contextPtr, ptr);
             GC.KeepAlive(this);
             return result;
         }
@@ -1438,16 +1356,14 @@ namespace prirotec.c
             void* aufenthaltPtr = this._aufenthaltPtr;
             LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
             void* contextPtr = this._plausContext._contextPtr;
-            LKF_CONTEXT* ptr2 = (LKF_CONTEXT*)contextPtr;
-            Int32 result = Module1.lkf_scoring(ptr2, ptr);
+            Int32 result = Module1.lkf_scoring((LKF_CONTEXT*)contextPtr, ptr);
             GC.KeepAlive(this);
             return result;
         }
 
-        [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] Boolean A_0)
+        protected virtual void Dispose(Boolean disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 this.FreeAufenthalt();
             }
@@ -1675,8 +1591,7 @@ namespace prirotec.c
 
         public unsafe Int32 GetValue(LKFAufenthaltScorField field)
         {
-            LKFAufenthalt aufenthalt = this._aufenthalt;
-            void* aufenthaltPtr = aufenthalt._aufenthaltPtr;
+            void* aufenthaltPtr = this._aufenthalt._aufenthaltPtr;
             LKF_AUFENTHALT* ptr = (LKF_AUFENTHALT*)aufenthaltPtr;
             Int32 result = Module1.lkf_auf_get_subgruppe_scorvalue(ptr, this._index, (UInt32)field);
             GC.KeepAlive(this);
@@ -1761,12 +1676,11 @@ namespace prirotec.c
             {
                 void* errorPointer = this._errorPointer;
                 LKF_SATZART_ERROR* ptr = (LKF_SATZART_ERROR*)errorPointer;
-                LKF_SATZART_ERROR* ptr2 = Module1.lkf_auf_getNextSatzartError(ptr);
-                if (ptr2 != null)
+                LKF_SATZART_ERROR* nextPtr = Module1.lkf_auf_getNextSatzartError(ptr);
+                if (nextPtr != null)
                 {
                     GC.KeepAlive(this);
-                    LKFAufenthalt aufenthalt = this._aufenthalt;
-                    return new LKFAufenthaltError(aufenthalt, ptr2);
+                    return new LKFAufenthaltError(this._aufenthalt, nextPtr);
                 }
                 return null;
             }
@@ -1902,12 +1816,11 @@ namespace prirotec.c
             {
                 void* meldeDiagPointer = this._meldeDiagPointer;
                 LKF_ERROR_LIST* ptr = (LKF_ERROR_LIST*)meldeDiagPointer;
-                LKF_ERROR_LIST* ptr2 = Module1.lkf_auf_nextmeldediag(ptr);
-                if (ptr2 != null)
+                LKF_ERROR_LIST* nextPtr = Module1.lkf_auf_nextmeldediag(ptr);
+                if (nextPtr != null)
                 {
                     GC.KeepAlive(this);
-                    LKFAufenthalt aufenthalt = this._aufenthalt;
-                    return new LKFAufenthaltMeldeDiag(aufenthalt, ptr2);
+                    return new LKFAufenthaltMeldeDiag(this._aufenthalt, nextPtr);
                 }
                 return null;
             }
@@ -1997,7 +1910,7 @@ namespace prirotec.c
                 IntPtr hglobal = Marshal.StringToHGlobalAnsi(value);
                 sbyte* ptr = (sbyte*)hglobal.ToPointer();
                 Module1.lkf_set_datapath(ptr);
-                Marshal.FreeHGlobal((IntPtr)(void*)ptr);
+                Marshal.FreeHGlobal(hglobal);
             }
         }
 
@@ -2031,7 +1944,7 @@ namespace prirotec.c
         public unsafe LKFMetaData(Int32 modelljahr)
         {
             this._modelljahr = modelljahr;
-            this._ptr = (void*)Module1.lkf_alloc_metadata(modelljahr);
+            this._ptr = Module1.lkf_alloc_metadata(modelljahr);
         }
 
         public Int32 Modelljahr
@@ -2048,7 +1961,7 @@ namespace prirotec.c
             if (ptr != null)
             {
                 Module1.lkf_free_metadata((LKF_METADATA*)ptr);
-                this._ptr = (void*)0L;
+                this._ptr = null;
             }
             GC.KeepAlive(this);
         }

@@ -569,11 +569,6 @@ namespace prirotec.c
 
         public static uint lkf_get_modelljahr_maximum() { return ModelljahrMaximum; }
 
-        // The C++ runtime's allocate and free
-        public static void* hh(ulong size) { return (void*)Marshal.AllocHGlobal((IntPtr)(long)size); }
-
-        public static void delete(void* ptr) { Marshal.FreeHGlobal((IntPtr)ptr); }
-
         public static void lkf_set_memory_delegate(LKFUnmanagedMemoryDelegateFunction function, int flags)
         {
             _memory = function;

@@ -5,10 +5,10 @@ namespace prirotec.LKF
 	/// </summary>
 	public class AbteilungScoring
 	{
-		internal AbteilungScoring(double _LP, double _KP)
+		internal AbteilungScoring(double lp, double kp)
 		{
-			this.LP = _LP;
-			this.KP = _KP;
+			this.LP = lp;
+			this.KP = kp;
 		}
 		public readonly double LP;
 		public readonly double KP;

@@ -16,10 +16,10 @@ namespace prirotec.LKF
 			uint end = context.AufenthaltCount;
 			for (uint i = 0; i < end; i++)
 			{
-				var aufenthlt = context.GetAufenthalt(i);
-				if (aufenthlt.AkWarnCount > 0)
+				var aufenthalt = context.GetAufenthalt(i);
+				if (aufenthalt.AkWarnCount > 0)
 				{
-					_aufenthaltListe.Add(new AkWarnResultAufenthalt(aufenthlt, i));
+					_aufenthaltListe.Add(new AkWarnResultAufenthalt(aufenthalt, i));
 				}
 			}
 		}

@@ -429,19 +429,19 @@ namespace prirotec.LKF
 		/// </summary>
 		public Abteilung AddAbteilung(Abteilung abteilung)
 		{
-			string _abtpos = null, _datum = null;
+			string abtpos = null, datum = null;
 			if (string.IsNullOrEmpty(abteilung.ABTPOS)) {
-				_abtpos = String.Format("{0:000}", _abteilungen.Count + 1);
+				abtpos = String.Format("{0:000}", _abteilungen.Count + 1);
 			}
 			if (string.IsNullOrEmpty(abteilung.DATUM)) {
-				_datum = AufDat;
+				datum = AufDat;
 			}
 			Abteilung newAbt = new Abteilung(this, abteilung.Line.GetLine(_x01.GetKeyParts(5), false));
-			if (_abtpos != null) {
-				newAbt.ABTPOS = _abtpos;
+			if (abtpos != null) {
+				newAbt.ABTPOS = abtpos;
 			}
-			if (_datum != null) {
-				newAbt.DATUM = _datum;
+			if (datum != null) {
+				newAbt.DATUM = datum;
 			}
 			Synchronized = false;
 			return newAbt;

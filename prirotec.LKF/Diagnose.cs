@@ -38,11 +38,11 @@ namespace prirotec.LKF
             DIAGART = "D";
         }
 
-        public string DIAG { get { return _line[5]; } set { _line[5] = value; } }
-        public string DIAGTYP { get { return _line[6]; } set { _line[6] = value; } }
-        public string DIAGART { get { return _line[7]; } set { _line[7] = value; } }
-        public string DIAGSTAT { get { return _line[8]; } set { _line[8] = value; } }
-        public string AUFNRFUCO { get { return _line[9]; } set { _line[9] = value; } }
+        public string DIAG { get { return _line[(int)DiagPos.DIAG]; } set { _line[(int)DiagPos.DIAG] = value; } }
+        public string DIAGTYP { get { return _line[(int)DiagPos.DIAGTYP]; } set { _line[(int)DiagPos.DIAGTYP] = value; } }
+        public string DIAGART { get { return _line[(int)DiagPos.DIAGART]; } set { _line[(int)DiagPos.DIAGART] = value; } }
+        public string DIAGSTAT { get { return _line[(int)DiagPos.DIAGSTAT]; } set { _line[(int)DiagPos.DIAGSTAT] = value; } }
+        public string AUFNRFUCO { get { return _line[(int)DiagPos.AUFNRFUCO]; } set { _line[(int)DiagPos.AUFNRFUCO] = value; } }
 
         /// <summary>
         /// Reads the first field past the ten official ones.

@@ -204,9 +204,9 @@ namespace prirotec.LKF
                 _elements = _line.Split('|');
             }
 
-            int _repCnt = (replacements == null ? 0 : replacements.Length);
+            int replacementCount = (replacements == null ? 0 : replacements.Length);
 
-            int cnt = _repCnt;
+            int cnt = replacementCount;
 
             if (_elements.Length > cnt)
                 cnt = _elements.Length;
@@ -224,7 +224,7 @@ namespace prirotec.LKF
             // The record type always comes from the original, even when replacements are given.
             newLine[0] = _elements[0];
 
-            for (int i = _repCnt; i < _elements.Length; i++)
+            for (int i = replacementCount; i < _elements.Length; i++)
                 newLine[i] = _elements[i];
 
             if (_replace != null)

@@ -37,18 +37,18 @@ namespace prirotec.LKF
             RELEVANZ = "J";
         }
 
-        public string MEL { get { return _line[5]; } set { _line[5] = value; } }
-        public string SEITE { get { return _line[6]; } set { _line[6] = value; } }
+        public string MEL { get { return _line[(int)LeistungPos.MEL]; } set { _line[(int)LeistungPos.MEL] = value; } }
+        public string SEITE { get { return _line[(int)LeistungPos.SEITE]; } set { _line[(int)LeistungPos.SEITE] = value; } }
         /// <summary>
         /// The positions are not declared in order here. MELANZ is 8 and RELEVANZ is 7.
         /// </summary>
-        public string MELANZ { get { return _line[8]; } set { _line[8] = value; } }
-        public string RELEVANZ { get { return _line[7]; } set { _line[7] = value; } }
-        public string DATUM { get { return _line[9]; } set { _line[9] = value; } }
-        public string ZEIT { get { return _line[10]; } set { _line[10] = value; } }
-        public string FCLEIST { get { return _line[11]; } set { _line[11] = value; } }
-        public string KALEIST { get { return _line[12]; } set { _line[12] = value; } }
-        public string AUFNRFUCO { get { return _line[13]; } set { _line[13] = value; } }
+        public string MELANZ { get { return _line[(int)LeistungPos.MELANZ]; } set { _line[(int)LeistungPos.MELANZ] = value; } }
+        public string RELEVANZ { get { return _line[(int)LeistungPos.RELEVANZ]; } set { _line[(int)LeistungPos.RELEVANZ] = value; } }
+        public string DATUM { get { return _line[(int)LeistungPos.DATUM]; } set { _line[(int)LeistungPos.DATUM] = value; } }
+        public string ZEIT { get { return _line[(int)LeistungPos.ZEIT]; } set { _line[(int)LeistungPos.ZEIT] = value; } }
+        public string FCLEIST { get { return _line[(int)LeistungPos.FCLEIST]; } set { _line[(int)LeistungPos.FCLEIST] = value; } }
+        public string KALEIST { get { return _line[(int)LeistungPos.KALEIST]; } set { _line[(int)LeistungPos.KALEIST] = value; } }
+        public string AUFNRFUCO { get { return _line[(int)LeistungPos.AUFNRFUCO]; } set { _line[(int)LeistungPos.AUFNRFUCO] = value; } }
 
         /// <summary>
         /// Native results exist only while the stay is synchronized and this line has a native

@@ -26,10 +26,10 @@ namespace prirotec.LKF.KA
 		{
 			get
 			{
-				LineSatzart obj;
-				if (_lines.TryGetValue(typeNumber, out obj))
+				LineSatzart satzart;
+				if (_lines.TryGetValue(typeNumber, out satzart))
 				{
-					return obj;
+					return satzart;
 				}
 				return null;
 			}
@@ -52,11 +52,11 @@ namespace prirotec.LKF.KA
 		{
 			get
 			{
-				foreach (var l1 in _lines.Values)
+				foreach (var satzart in _lines.Values)
 				{
-					foreach (var l in l1.Lines)
+					foreach (var line in satzart.Lines)
 					{
-						yield return l;
+						yield return line;
 					}
 				}
 			}
@@ -69,10 +69,10 @@ namespace prirotec.LKF.KA
 
 		public LineSatzart GetSatzart(int typeNumber)
 		{
-			LineSatzart obj;
-			if (_lines.TryGetValue(typeNumber, out obj))
+			LineSatzart satzart;
+			if (_lines.TryGetValue(typeNumber, out satzart))
 			{
-				return obj;
+				return satzart;
 			}
 			return null;
 		}
@@ -87,14 +87,14 @@ namespace prirotec.LKF.KA
 		/// </summary>
 		internal LineSatzart GetSatzartInternal(int typeNumber)
 		{
-			LineSatzart obj;
-			if (_lines.TryGetValue(typeNumber, out obj))
+			LineSatzart satzart;
+			if (_lines.TryGetValue(typeNumber, out satzart))
 			{
-				return obj;
+				return satzart;
 			}
-			obj = CreateSatzart(typeNumber);
-			_lines.Add(typeNumber, obj);
-			return obj;
+			satzart = CreateSatzart(typeNumber);
+			_lines.Add(typeNumber, satzart);
+			return satzart;
 		}
 	}
 }

@@ -19,7 +19,7 @@ namespace prirotec.LKF.ic
 			this.AUFNR = context.GetICData(index, IntContextField.AUFNR);
 			if (this.AUFNR != null)
 			{
-				this.AUFNR = this.AUFNR.TrimEnd(new char[0]);
+				this.AUFNR = this.AUFNR.TrimEnd();
 			}
 
 			// Falls back to AUFID64 when AUFNR is missing or blank, so the stay key still has an
@@ -29,7 +29,7 @@ namespace prirotec.LKF.ic
 				this.AUFNR = context.GetICData(index, IntContextField.AUFID64);
 				if (this.AUFNR != null)
 				{
-					this.AUFNR = this.AUFNR.TrimEnd(new char[0]);
+					this.AUFNR = this.AUFNR.TrimEnd();
 				}
 			}
 
@@ -37,7 +37,7 @@ namespace prirotec.LKF.ic
 
 			if (this.AUFDAT != null)
 			{
-				this.AUFDAT = this.AUFDAT.TrimEnd(new char[0]);
+				this.AUFDAT = this.AUFDAT.TrimEnd();
 			}
 			else
 			{

@@ -34,11 +34,10 @@ namespace prirotec.LKF.stat
             GPPATGES = statContext.GetIntValue(StatType.KA, 0, StatField.GanzJahr);
             ETPGES = statContext.GetIntValue(StatType.KA, 0, StatField.Eintag);
 
-            // The counter indices 0 to 3 map to chemo, psych, ZAE and TKL in that order.
-            ambChemo = context.CD.GetAmbCounter(0);
-            ambPsych = context.CD.GetAmbCounter(1);
-            ambZAE = context.CD.GetAmbCounter(2);
-            ambTKL = context.CD.GetAmbCounter(3);
+            ambChemo = context.CD.GetAmbCounter((uint)LKFStatAmbCount.Chemo);
+            ambPsych = context.CD.GetAmbCounter((uint)LKFStatAmbCount.Psych);
+            ambZAE = context.CD.GetAmbCounter((uint)LKFStatAmbCount.ZAE);
+            ambTKL = context.CD.GetAmbCounter((uint)LKFStatAmbCount.TKL);
         }
 
     }
